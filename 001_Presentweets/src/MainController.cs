@@ -671,9 +671,9 @@ namespace Presentweets
 
 				authenticator = CommonUtilities.HttpUtilities.InitializeTwitterOAuthManager (
 							Properties.OAuthCredentials.CONSUMER_KEY, Properties.OAuthCredentials.CONSUMER_SECRET);
-				authenticator.AcquireRequestToken ("https://api.twitter.com/oauth/request_token", "POST");
+				authenticator.AcquireRequestToken (CommonUtilities.HttpUtilities.ResolveAddress ("https://api.twitter.com/oauth/request_token"), "POST");
 
-				string url = "http://twitter.com/oauth/authorize?oauth_token=" + authenticator["token"];
+				string url = CommonUtilities.HttpUtilities.ResolveAddress ("http://twitter.com/oauth/authorize") + "?oauth_token=" + authenticator["token"];
 				
 				System.Diagnostics.Process.Start (url);
 
@@ -701,7 +701,7 @@ namespace Presentweets
 			{
 				Cursor.Current = Cursors.WaitCursor;
 
-				OAuthResponse response = oauthManager.AcquireAccessToken ("https://twitter.com/oauth/access_token", "POST", PIN);
+				OAuthResponse response = oauthManager.AcquireAccessToken (CommonUtilities.HttpUtilities.ResolveAddress ("https://twitter.com/oauth/access_token"), "POST", PIN);
 
                 // The text after "screen_name=" in the access-token response is used as the screen
                 // name. A response without it makes tokens[1] throw IndexOutOfRangeException.
