@@ -78,19 +78,22 @@ namespace CommonUtilities.OAuth
                 oauth[extraName] = extraValue;
 
             Uri uri = new Uri(url);
-            List<string> signed = new List<string>();
+            List<KeyValuePair<string, string>> signed = new List<KeyValuePair<string, string>>();
             foreach (KeyValuePair<string, string> pair in oauth)
-                signed.Add(HttpUtilities.UpperCaseUrlEncode(pair.Key) + "=" + HttpUtilities.UpperCaseUrlEncode(pair.Value));
+                signed.Add(new KeyValuePair<string, string>(HttpUtilities.UpperCaseUrlEncode(pair.Key), HttpUtilities.UpperCaseUrlEncode(pair.Value)));
             foreach (string pair in uri.Query.TrimStart('?').Split(new char[] { '&' }, StringSplitOptions.RemoveEmptyEntries))
             {
                 string[] nameAndValue = pair.Split(new char[] { '=' }, 2);
-                signed.Add(Reencode(nameAndValue[0]) + "=" + (nameAndValue.Length > 1 ? Reencode(nameAndValue[1]) : ""));
+                signed.Add(new KeyValuePair<string, string>(Reencode(nameAndValue[0]), nameAndValue.Length > 1 ? Reencode(nameAndValue[1]) : ""));
             }
-            // Names then values sort by byte order; "=" sorts below every encoded character.
-            signed.Sort(StringComparer.Ordinal);
+            // Encoded names sort by byte order, and equal names by their values.
+            signed.Sort((a, b) => a.Key == b.Key ? string.CompareOrdinal(a.Value, b.Value) : string.CompareOrdinal(a.Key, b.Key));
+            List<string> normalized = new List<string>();
+            foreach (KeyValuePair<string, string> pair in signed)
+                normalized.Add(pair.Key + "=" + pair.Value);
 
             string baseURL = uri.Scheme + "://" + uri.Host + (uri.IsDefaultPort ? "" : ":" + uri.Port) + uri.AbsolutePath;
-            string baseString = method.ToUpperInvariant() + "&" + HttpUtilities.UpperCaseUrlEncode(baseURL) + "&" + HttpUtilities.UpperCaseUrlEncode(string.Join("&", signed));
+            string baseString = method.ToUpperInvariant() + "&" + HttpUtilities.UpperCaseUrlEncode(baseURL) + "&" + HttpUtilities.UpperCaseUrlEncode(string.Join("&", normalized));
             string key = HttpUtilities.UpperCaseUrlEncode(this["consumer_secret"]) + "&" + HttpUtilities.UpperCaseUrlEncode(this["token_secret"] ?? "");
             using (HMACSHA1 hmac = new HMACSHA1(Encoding.ASCII.GetBytes(key)))
                 oauth["oauth_signature"] = Convert.ToBase64String(hmac.ComputeHash(Encoding.ASCII.GetBytes(baseString)));
