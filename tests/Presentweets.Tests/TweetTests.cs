@@ -7,7 +7,7 @@ namespace Presentweets.Tests
 {
     public class TweetTests
     {
-        private const string Json = "{\"text\":\"a &lt;b&gt; &amp;amp;lt;\",\"id_str\":\"42\",\"created_at\":\"Wed Aug 27 13:08:45 +0000 2008\","
+        private const string Json = "{\"text\":\"a &lt;b&gt; &amp;lt;\",\"id_str\":\"42\",\"created_at\":\"Wed Aug 27 13:08:45 +0000 2008\","
             + "\"user\":{\"id_str\":\"7\",\"screen_name\":\"ann\",\"name\":\"Ann\"}}";
 
         [Theory]
