@@ -2,7 +2,7 @@
  * STAND-IN, not the real host: the presentation program's interop assembly can't be had here and no
  * registry serves it. This assembly keeps the name and namespace the add-in compiles against, with
  * only the members the add-in uses, plus the few calls (StartSlideShow, NextSlide, EndSlideShow,
- * SelectSlide, Quit) that let stubs/HostExample play the host and raise its events.
+ * SelectSlide, Quit) that let a host example play the host and raise its events.
  */
 using System.Collections.Generic;
 
