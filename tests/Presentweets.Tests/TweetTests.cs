@@ -26,7 +26,7 @@ namespace Presentweets.Tests
         [Fact]
         public void RefusesBadJsonAndContracts()
         {
-            Assert.IsType<ArgumentException>(Assert.ThrowsAny<ArgumentException>(() => Tweet.ReadFromJSON("{\"text\":", typeof(StandardTweetDataContract))));
+            Assert.Throws<ArgumentException>(() => Tweet.ReadFromJSON("{\"text\":", typeof(StandardTweetDataContract)));
             Assert.NotNull(Assert.Throws<ArgumentException>(() => Tweet.ReadFromJSON("{\"text\":\"no user\"}", typeof(StandardTweetDataContract))).InnerException);
             Assert.Throws<ArgumentException>(() => Tweet.ReadFromJSON(Json, typeof(string)));
         }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Security.Cryptography;
 using System.Text;
@@ -87,10 +88,8 @@ namespace CommonUtilities.OAuth
                 signed.Add(new KeyValuePair<string, string>(Reencode(nameAndValue[0]), nameAndValue.Length > 1 ? Reencode(nameAndValue[1]) : ""));
             }
             // Encoded names sort by byte order, and equal names by their values.
-            signed.Sort((a, b) => a.Key == b.Key ? string.CompareOrdinal(a.Value, b.Value) : string.CompareOrdinal(a.Key, b.Key));
-            List<string> normalized = new List<string>();
-            foreach (KeyValuePair<string, string> pair in signed)
-                normalized.Add(pair.Key + "=" + pair.Value);
+            IEnumerable<string> normalized = signed.OrderBy(pair => pair.Key, StringComparer.Ordinal).ThenBy(pair => pair.Value, StringComparer.Ordinal)
+                .Select(pair => pair.Key + "=" + pair.Value);
 
             string baseURL = uri.Scheme + "://" + uri.Host + (uri.IsDefaultPort ? "" : ":" + uri.Port) + uri.AbsolutePath;
             string baseString = method.ToUpperInvariant() + "&" + HttpUtilities.UpperCaseUrlEncode(baseURL) + "&" + HttpUtilities.UpperCaseUrlEncode(string.Join("&", normalized));
