@@ -237,24 +237,21 @@ namespace WebStandIn
             }
             string text = Value(query, "status") ?? "";
             Status status = new Status { Text = text, ScreenName = token.ScreenName, CreatedAt = DateTime.UtcNow.ToString("ddd MMM dd HH:mm:ss +0000 yyyy", CultureInfo.InvariantCulture) };
+            bool duplicate;
             lock (this.stateLock)
             {
                 Status last = this.statuses.LastOrDefault(s => s.ScreenName == token.ScreenName);
-                if (text.Length == 0 || text.Length > 140)
-                    status = null;
-                else if (last != null && last.Text == text)
-                {
-                    AnswerError(context, 403, 187, "Status is a duplicate.");
-                    return;
-                }
-                else
+                duplicate = last != null && last.Text == text;
+                if (!duplicate && text.Length > 0 && text.Length <= 140)
                 {
                     status.ID = (++this.lastID).ToString();
                     this.statuses.Add(status);
                     Monitor.PulseAll(this.stateLock);
                 }
             }
-            if (status == null)
+            if (duplicate)
+                AnswerError(context, 403, 187, "Status is a duplicate.");
+            else if (status.ID == null)
                 AnswerError(context, 403, 186, "Status is empty or over 140 characters.");
             else
                 Answer(context, 200, "application/json", this.StatusJSON(status, context.Request.Url));
@@ -393,7 +390,9 @@ namespace WebStandIn
                 return null;
 
             IEnumerable<string> parameters = oauth.Where(pair => pair.Key != "oauth_signature").Concat(query)
-                .Select(pair => Encode(pair.Key) + "=" + Encode(pair.Value)).OrderBy(pair => pair, StringComparer.Ordinal);
+                .Select(pair => new { Name = Encode(pair.Key), Value = Encode(pair.Value) })
+                .OrderBy(pair => pair.Name, StringComparer.Ordinal).ThenBy(pair => pair.Value, StringComparer.Ordinal)
+                .Select(pair => pair.Name + "=" + pair.Value);
             string baseString = request.HttpMethod.ToUpperInvariant() + "&" + Encode(request.Url.GetLeftPart(UriPartial.Path)) + "&" + Encode(string.Join("&", parameters));
             using (HMACSHA1 hmac = new HMACSHA1(Encoding.UTF8.GetBytes(Encode(this.consumerSecret) + "&" + Encode(token.Secret))))
                 return Convert.ToBase64String(hmac.ComputeHash(Encoding.UTF8.GetBytes(baseString))) == oauth["oauth_signature"] ? token : null;
