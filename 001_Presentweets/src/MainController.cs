@@ -675,7 +675,10 @@ namespace Presentweets
 
 				string url = CommonUtilities.HttpUtilities.ResolveAddress ("http://twitter.com/oauth/authorize") + "?oauth_token=" + authenticator["token"];
 				
-				System.Diagnostics.Process.Start (url);
+				// Mono passes only existing files to the desktop's opener and refuses a web
+				// address, which then goes to xdg-open itself.
+				try { System.Diagnostics.Process.Start (url); }
+				catch (System.ComponentModel.Win32Exception) { System.Diagnostics.Process.Start ("xdg-open", url); }
 
 			}finally {
 				Cursor.Current = Cursors.Arrow;
