@@ -666,6 +666,7 @@ namespace CommonUtilities.TwitterAPI
             HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(url);
             httpWebRequest.Headers.Add("Authorization", str);
             httpWebRequest.Method = "POST";
+            httpWebRequest.ContentLength = 0;
             return httpWebRequest;
         }
 
