@@ -2,7 +2,7 @@
  * STAND-IN, not the real host: the presentation program's interop assembly can't be had here and no
  * registry serves it. This assembly keeps the name and namespace the add-in compiles against, with
  * only the members the add-in uses, plus the few calls (StartSlideShow, NextSlide, EndSlideShow,
- * SelectSlide, Quit) that let a host example play the host and raise its events.
+ * PreviousSlide, SelectSlide, Quit) that let a host example play the host and raise its events.
  */
 using System.Collections.Generic;
 
@@ -45,6 +45,14 @@ namespace Microsoft.Office.Interop.PowerPoint
             int next = slideShowWindow.View.Slide.SlideIndex + 1;
             if (next > ActivePresentation.Slides.Count) { EndSlideShow(); return; }
             slideShowWindow.View.Slide = ActivePresentation.Slides[next];
+            SlideShowNextSlide?.Invoke(slideShowWindow);
+        }
+
+        /// <summary>Goes back one slide; on the first one nothing changes.</summary>
+        public void PreviousSlide()
+        {
+            if (slideShowWindow == null || slideShowWindow.View.Slide.SlideIndex == 1) return;
+            slideShowWindow.View.Slide = ActivePresentation.Slides[slideShowWindow.View.Slide.SlideIndex - 1];
             SlideShowNextSlide?.Invoke(slideShowWindow);
         }
 
