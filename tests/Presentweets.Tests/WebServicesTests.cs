@@ -44,6 +44,21 @@ namespace Presentweets.Tests
         {
             this.server.Dispose();
         }
+
+        /// <summary>
+        /// Signs screenName in the way the preferences window does, typing the name and reading
+        /// the PIN on the page the add-in opened in the browser.
+        /// </summary>
+        public OAuthUserData SignIn(string screenName)
+        {
+            CommonUtilities.OAuth.Manager manager = MainController.Instance.StartOAuthAuthentication();
+            string opened = null;
+            for (int i = 0; i < 100 && (opened == null || !opened.Contains(manager["token"])); i++, Thread.Sleep(100))
+                opened = File.Exists(OpenedAddresses) ? File.ReadAllText(OpenedAddresses) : null;
+            string page = new WebClient().DownloadString(opened.Split('\n').First(line => line.Contains(manager["token"])) + "&screen_name=" + screenName);
+            MainController.Instance.ProcessPINAndFinishAuthentication(manager, Regex.Match(page, "PIN: <b>(\\d+)</b>").Groups[1].Value);
+            return MainController.Instance.AuthenticatedUsers.GetUser(screenName).OAuthData;
+        }
     }
 
     [Collection("MainController")]
@@ -54,21 +69,6 @@ namespace Presentweets.Tests
         public WebServicesTests(StandInFixture standIn)
         {
             this.standIn = standIn;
-        }
-
-        /// <summary>
-        /// Signs screenName in the way the preferences window does, typing the name and reading
-        /// the PIN on the page the add-in opened in the browser.
-        /// </summary>
-        private OAuthUserData SignIn(string screenName)
-        {
-            CommonUtilities.OAuth.Manager manager = MainController.Instance.StartOAuthAuthentication();
-            string opened = null;
-            for (int i = 0; i < 100 && (opened == null || !opened.Contains(manager["token"])); i++, Thread.Sleep(100))
-                opened = File.Exists(standIn.OpenedAddresses) ? File.ReadAllText(standIn.OpenedAddresses) : null;
-            string page = new WebClient().DownloadString(opened.Split('\n').First(line => line.Contains(manager["token"])) + "&screen_name=" + screenName);
-            MainController.Instance.ProcessPINAndFinishAuthentication(manager, Regex.Match(page, "PIN: <b>(\\d+)</b>").Groups[1].Value);
-            return MainController.Instance.AuthenticatedUsers.GetUser(screenName).OAuthData;
         }
 
         private static TwitterAPI API(OAuthUserData user)
@@ -82,7 +82,7 @@ namespace Presentweets.Tests
             CommonUtilities.OAuth.Manager refused = MainController.Instance.StartOAuthAuthentication();
             Assert.Throws<WebException>(() => MainController.Instance.ProcessPINAndFinishAuthentication(refused, "0000000x"));
 
-            OAuthUserData user = SignIn("alice");
+            OAuthUserData user = standIn.SignIn("alice");
 
             Assert.Equal("alice", MainController.Instance.CurrentlyLoggedInUser);
             string saved = File.ReadAllText(MainController.AuthenticationDataFile);
@@ -94,7 +94,7 @@ namespace Presentweets.Tests
         [Fact]
         public void UpdateStatusPostsAndRefusesDuplicatesTooLongTextsAndBadSignatures()
         {
-            OAuthUserData user = SignIn("bob");
+            OAuthUserData user = standIn.SignIn("bob");
 
             Tweet tweet = API(user).UpdateStatus("Slide 1: hello & welcome");
             Assert.Equal("Slide 1: hello & welcome", tweet.Text);
@@ -108,7 +108,7 @@ namespace Presentweets.Tests
         [Fact]
         public void RetrieveAvatarDownloadsTheProfileImageOfTheUser()
         {
-            OAuthUserData user = SignIn("carol");
+            OAuthUserData user = standIn.SignIn("carol");
 
             Image avatar = (Image)new RetrieveAvatarRequest("carol", OAuthCredentials.CONSUMER_KEY, OAuthCredentials.CONSUMER_SECRET, user.Token, user.TokenSecret).Submit();
 
@@ -119,7 +119,7 @@ namespace Presentweets.Tests
         [Fact]
         public void StreamingReadLineGivesTheTrackedStatusesOnePerLine()
         {
-            OAuthUserData user = SignIn("dave");
+            OAuthUserData user = standIn.SignIn("dave");
             API(user).UpdateStatus("Not about the subject");
             API(user).UpdateStatus("Streaming works");
 
