@@ -10,7 +10,7 @@ using Xunit;
 namespace Presentweets.Tests
 {
     [CollectionDefinition("MainController")]
-    public class MainControllerCollection : ICollectionFixture<ApplicationDataFixture> { }
+    public class MainControllerCollection : ICollectionFixture<ApplicationDataFixture>, ICollectionFixture<StandInFixture> { }
 
     /// <summary>
     /// Points the application-data folder at a fresh temporary folder before MainController

@@ -9,7 +9,7 @@ using Xunit;
 namespace Presentweets.Tests
 {
     [Collection("MainController")]
-    public class StartTests : IClassFixture<StandInFixture>
+    public class StartTests
     {
         private readonly StandInFixture standIn;
 

@@ -62,7 +62,7 @@ namespace Presentweets.Tests
     }
 
     [Collection("MainController")]
-    public class WebServicesTests : IClassFixture<StandInFixture>
+    public class WebServicesTests
     {
         private readonly StandInFixture standIn;
 
