@@ -3,10 +3,13 @@
  * HttpListener server does, in memory, the work the add-in asks of them:
  * - OAuth 1.0a PIN sign-in: /oauth/request_token, the /oauth/authorize page (a screen name is
  *   typed there and the page shows the PIN) and /oauth/access_token, every call checked by its
- *   HMAC-SHA1 signature against the consumer pair the server is given;
+ *   HMAC-SHA1 signature against the consumer pair the server is given; a user's access token is
+ *   worked out from the consumer secret and the screen name, so it is the same on every sign-in
+ *   and still valid after a restart;
  * - /1.1/statuses/update.json, /1.1/users/show.json with a generated profile image under
  *   /profile_images/, and the /1.1/statuses/filter.json stream (one JSON status per line);
- * - bit.ly's /v3/shorten (XML answers) for the accounts it is given, with an hourly call limit.
+ * - bit.ly's /v3/shorten (XML answers, links on the bit.ly host) for the accounts it is given,
+ *   with an hourly call limit.
  *
  * mono WebStandIn.exe PORT --consumer KEY:SECRET [--bitly LOGIN:APIKEY]... [--bitly-limit CALLS]
  */
@@ -54,7 +57,6 @@ namespace WebStandIn
         private readonly int bitLyHourlyLimit;
         private readonly object stateLock = new object();
         private readonly Dictionary<string, Token> requestTokens = new Dictionary<string, Token>();
-        private readonly Dictionary<string, Token> accessTokens = new Dictionary<string, Token>();
         private readonly Dictionary<string, string> userIDs = new Dictionary<string, string>();
         private readonly List<Status> statuses = new List<Status>();
         private readonly Dictionary<string, int> bitLyCalls = new Dictionary<string, int>();
@@ -184,9 +186,7 @@ namespace WebStandIn
         {
             string key = Value(query, "oauth_token") ?? "";
             string screenName = Value(query, "screen_name") ?? "";
-            Token token;
-            lock (this.stateLock)
-                this.requestTokens.TryGetValue(key, out token);
+            Token token = this.FindRequestToken(key);
             string body;
             if (token == null)
                 body = "<p>This request token is unknown or already used.</p>";
@@ -208,28 +208,26 @@ namespace WebStandIn
         private void AccessToken(HttpListenerContext context, List<KeyValuePair<string, string>> query)
         {
             string verifier;
-            Token token = this.Authenticate(context.Request, query, this.requestTokens, out verifier);
+            Token token = this.Authenticate(context.Request, query, this.FindRequestToken, out verifier);
             if (token == null || token.Pin == null || verifier != token.Pin)
             {
                 Answer(context, 401, "text/plain", "Invalid request token or PIN.");
                 return;
             }
-            Token access = new Token { Secret = this.NewSecret(), ScreenName = token.ScreenName };
-            string key = this.NewSecret();
+            string key = token.ScreenName + "-" + this.Derive("token", token.ScreenName);
+            Token access = this.FindAccessToken(key);
             string userID;
             lock (this.stateLock)
             {
                 this.requestTokens.Remove(this.requestTokens.First(pair => pair.Value == token).Key);
-                this.accessTokens[key] = access;
-                if (!this.userIDs.TryGetValue(access.ScreenName, out userID))
-                    this.userIDs[access.ScreenName] = userID = (++this.lastID).ToString();
+                userID = this.userIDs[access.ScreenName];
             }
             Answer(context, 200, "text/plain", "oauth_token=" + key + "&oauth_token_secret=" + access.Secret + "&user_id=" + userID + "&screen_name=" + access.ScreenName);
         }
 
         private void UpdateStatus(HttpListenerContext context, List<KeyValuePair<string, string>> query)
         {
-            Token token = this.Authenticate(context.Request, query, this.accessTokens);
+            Token token = this.Authenticate(context.Request, query, this.FindAccessToken);
             if (token == null)
             {
                 AnswerError(context, 401, 32, "Could not authenticate you.");
@@ -259,7 +257,7 @@ namespace WebStandIn
 
         private void ShowUser(HttpListenerContext context, List<KeyValuePair<string, string>> query)
         {
-            if (this.Authenticate(context.Request, query, this.accessTokens) == null)
+            if (this.Authenticate(context.Request, query, this.FindAccessToken) == null)
                 AnswerError(context, 401, 32, "Could not authenticate you.");
             else if (this.UserJSON(Value(query, "screen_name") ?? "", context.Request.Url) == null)
                 AnswerError(context, 404, 50, "User not found.");
@@ -273,7 +271,7 @@ namespace WebStandIn
         /// </summary>
         private void Stream(HttpListenerContext context, List<KeyValuePair<string, string>> query)
         {
-            if (this.Authenticate(context.Request, query, this.accessTokens) == null)
+            if (this.Authenticate(context.Request, query, this.FindAccessToken) == null)
             {
                 AnswerError(context, 401, 32, "Could not authenticate you.");
                 return;
@@ -344,10 +342,10 @@ namespace WebStandIn
                     statusText = "INVALID_APIKEY";
                 else if ((this.bitLyCalls[window] = calls + 1) > this.bitLyHourlyLimit)
                     statusText = "RATE_LIMIT_EXCEEDED";
-                else if (!Uri.TryCreate(longURL, UriKind.Absolute, out uri))
+                else if (!Uri.TryCreate(longURL, UriKind.Absolute, out uri) || (uri.Scheme != Uri.UriSchemeHttp && uri.Scheme != Uri.UriSchemeHttps))
                     statusText = "INVALID_URI";
                 else
-                    shortURL = context.Request.Url.GetLeftPart(UriPartial.Authority) + "/" + ToBase36(++this.lastLink);
+                    shortURL = "http://bit.ly/" + ToBase36(++this.lastLink);
             }
             XElement response = new XElement("response",
                 new XElement("status_code", statusText == "OK" ? 200 : statusText == "RATE_LIMIT_EXCEEDED" ? 403 : 500),
@@ -356,19 +354,49 @@ namespace WebStandIn
             Answer(context, 200, "text/xml", "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n" + response);
         }
 
-        private Token Authenticate(HttpListenerRequest request, List<KeyValuePair<string, string>> query, Dictionary<string, Token> tokens)
+        private Token Authenticate(HttpListenerRequest request, List<KeyValuePair<string, string>> query, Func<string, Token> findToken)
         {
             string verifier;
-            return this.Authenticate(request, query, tokens, out verifier);
+            return this.Authenticate(request, query, findToken, out verifier);
+        }
+
+        private Token FindRequestToken(string key)
+        {
+            Token token;
+            lock (this.stateLock)
+                this.requestTokens.TryGetValue(key, out token);
+            return token;
         }
 
         /// <summary>
-        /// Checks the request's OAuth header: the consumer key, the token (looked up in tokens, or
-        /// none when tokens is null) and the HMAC-SHA1 signature over the method, the address,
-        /// the oauth_ parameters and the query. Returns the token, an empty one when tokens is
+        /// Access token keys are "screen name-check", the check and the secret worked out from the
+        /// consumer secret and the screen name. A valid key makes its user known to the server.
+        /// </summary>
+        /// <returns>The token, or null when the key is not one this consumer's tokens have.</returns>
+        private Token FindAccessToken(string key)
+        {
+            string screenName = key.Split('-')[0];
+            if (key != screenName + "-" + this.Derive("token", screenName))
+                return null;
+            lock (this.stateLock)
+                if (!this.userIDs.ContainsKey(screenName))
+                    this.userIDs[screenName] = (++this.lastID).ToString();
+            return new Token { Secret = this.Derive("secret", screenName), ScreenName = screenName };
+        }
+
+        private string Derive(string purpose, string screenName)
+        {
+            using (HMACSHA1 hmac = new HMACSHA1(Encoding.UTF8.GetBytes(this.consumerSecret)))
+                return string.Concat(hmac.ComputeHash(Encoding.UTF8.GetBytes(purpose + ":" + screenName)).Select(b => b.ToString("x2")));
+        }
+
+        /// <summary>
+        /// Checks the request's OAuth header: the consumer key, the token (found by findToken, or
+        /// none when findToken is null) and the HMAC-SHA1 signature over the method, the address,
+        /// the oauth_ parameters and the query. Returns the token, an empty one when findToken is
         /// null, or null when any of them is wrong.
         /// </summary>
-        private Token Authenticate(HttpListenerRequest request, List<KeyValuePair<string, string>> query, Dictionary<string, Token> tokens, out string verifier)
+        private Token Authenticate(HttpListenerRequest request, List<KeyValuePair<string, string>> query, Func<string, Token> findToken, out string verifier)
         {
             Dictionary<string, string> oauth = new Dictionary<string, string>();
             string header = request.Headers["Authorization"] ?? "";
@@ -381,11 +409,10 @@ namespace WebStandIn
             if (!header.StartsWith("OAuth ") || !oauth.TryGetValue("oauth_consumer_key", out value) || value != this.consumerKey
                 || !oauth.TryGetValue("oauth_signature_method", out value) || value != "HMAC-SHA1" || !oauth.ContainsKey("oauth_signature"))
                 return null;
-            if (tokens == null)
+            if (findToken == null)
                 token = new Token { Secret = "" };
             else if (oauth.TryGetValue("oauth_token", out value))
-                lock (this.stateLock)
-                    tokens.TryGetValue(value, out token);
+                token = findToken(value);
             if (token == null)
                 return null;
 

@@ -27,13 +27,11 @@ namespace Presentweets.Tests
     {
         public readonly string BaseAddress = ConfigurationManager.AppSettings["twitter.com"];
         public readonly string OpenedAddresses = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-        private readonly WebStandIn.Server server;
+        private WebStandIn.Server server;
 
         public StandInFixture()
         {
-            Dictionary<string, string> bitLyAccounts = new Dictionary<string, string> { { "presenter", "R_presenter" }, { "busy", "R_busy" } };
-            this.server = new WebStandIn.Server(new Uri(BaseAddress).Port, OAuthCredentials.CONSUMER_KEY, OAuthCredentials.CONSUMER_SECRET, bitLyAccounts, 2);
-            this.server.Start();
+            this.Restart();
             string browser = OpenedAddresses + ".sh";
             File.WriteAllText(browser, "#!/bin/sh\necho \"$1\" >> " + OpenedAddresses + "\n");
             Process.Start("chmod", "+x " + browser).WaitForExit();
@@ -43,6 +41,18 @@ namespace Presentweets.Tests
         public void Dispose()
         {
             this.server.Dispose();
+        }
+
+        /// <summary>
+        /// Stops the stand-in, if it runs, and starts a new one, which knows nothing of the old.
+        /// </summary>
+        public void Restart()
+        {
+            if (this.server != null)
+                this.server.Dispose();
+            Dictionary<string, string> bitLyAccounts = new Dictionary<string, string> { { "presenter", "R_presenter" }, { "busy", "R_busy" } };
+            this.server = new WebStandIn.Server(new Uri(BaseAddress).Port, OAuthCredentials.CONSUMER_KEY, OAuthCredentials.CONSUMER_SECRET, bitLyAccounts, 2);
+            this.server.Start();
         }
 
         /// <summary>
@@ -77,7 +87,7 @@ namespace Presentweets.Tests
         }
 
         [Fact]
-        public void SigningInByPinSavesTheAccountEncryptedAndLogsItIn()
+        public void SigningInByPinSavesTheAccountEncryptedAndItStillPostsAfterARestart()
         {
             CommonUtilities.OAuth.Manager refused = MainController.Instance.StartOAuthAuthentication();
             Assert.Throws<WebException>(() => MainController.Instance.ProcessPINAndFinishAuthentication(refused, "0000000x"));
@@ -87,8 +97,13 @@ namespace Presentweets.Tests
             Assert.Equal("alice", MainController.Instance.CurrentlyLoggedInUser);
             string saved = File.ReadAllText(MainController.AuthenticationDataFile);
             Assert.DoesNotContain(user.Token, saved);
+            OAuthUserData read;
             using (Stream file = File.OpenRead(MainController.AuthenticationDataFile))
-                Assert.Equal(user.TokenSecret, AuthenticatedUsers.Read(file).GetUser("alice").OAuthData.TokenSecret);
+                read = AuthenticatedUsers.Read(file).GetUser("alice").OAuthData;
+            Assert.Equal(user.TokenSecret, read.TokenSecret);
+
+            standIn.Restart();
+            Assert.Equal("alice", API(read).UpdateStatus("Still signed in").User.ScreenName);
         }
 
         [Fact]
@@ -133,16 +148,16 @@ namespace Presentweets.Tests
         }
 
         [Fact]
-        public void ShortenURLGivesCountedLinksAndMapsWrongKeysAndTheRateLimit()
+        public void ShortenURLGivesBitLyLinksAndMapsWrongKeysBadAddressesAndTheRateLimit()
         {
             string first = (string)new ShortenURLRequest("http://example.com/slides?id=1", "presenter", "R_presenter").Submit();
             string second = (string)new ShortenURLRequest("http://example.com/slides?id=2", "presenter", "R_presenter").Submit();
-            Assert.StartsWith(standIn.BaseAddress + "/", first);
+            Assert.StartsWith("http://bit.ly/", first);
             Assert.NotEqual(first, second);
 
             Assert.Throws<BitLyInvalidAuthenticationException>(() => new ShortenURLRequest("http://example.com/", "presenter", "R_wrong").Submit());
             Assert.Throws<BitLyInvalidAuthenticationException>(() => new ShortenURLRequest("http://example.com/", "nobody", "R_presenter").Submit());
-            new ShortenURLRequest("http://example.com/", "busy", "R_busy").Submit();
+            Assert.Throws<BitLyUnknownErrorException>(() => new ShortenURLRequest("post:", "busy", "R_busy").Submit());
             new ShortenURLRequest("http://example.com/", "busy", "R_busy").Submit();
             Assert.Throws<BitLyRateLimitException>(() => new ShortenURLRequest("http://example.com/", "busy", "R_busy").Submit());
         }
