@@ -214,8 +214,8 @@ namespace WebStandIn
                 Answer(context, 401, "text/plain", "Invalid request token or PIN.");
                 return;
             }
-            string key = token.ScreenName + "-" + this.Derive("token", token.ScreenName);
-            Token access = this.FindAccessToken(key);
+            string key = this.AccessTokenKey(token.ScreenName);
+            Token access = this.AccessTokenFor(token.ScreenName);
             string userID;
             lock (this.stateLock)
             {
@@ -368,16 +368,28 @@ namespace WebStandIn
             return token;
         }
 
-        /// <summary>
-        /// Access token keys are "screen name-check", the check and the secret worked out from the
-        /// consumer secret and the screen name. A valid key makes its user known to the server.
-        /// </summary>
-        /// <returns>The token, or null when the key is not one this consumer's tokens have.</returns>
+        /// <returns>The access token whose key this is, or null when the key is not one of this
+        /// consumer's.</returns>
         private Token FindAccessToken(string key)
         {
             string screenName = key.Split('-')[0];
-            if (key != screenName + "-" + this.Derive("token", screenName))
-                return null;
+            return key == this.AccessTokenKey(screenName) ? this.AccessTokenFor(screenName) : null;
+        }
+
+        /// <summary>
+        /// Access token keys are "screen name-check", the check and the secret worked out from the
+        /// consumer secret and the screen name.
+        /// </summary>
+        private string AccessTokenKey(string screenName)
+        {
+            return screenName + "-" + this.Derive("token", screenName);
+        }
+
+        /// <summary>
+        /// The user's access token; the user becomes known to the server.
+        /// </summary>
+        private Token AccessTokenFor(string screenName)
+        {
             lock (this.stateLock)
                 if (!this.userIDs.ContainsKey(screenName))
                     this.userIDs[screenName] = (++this.lastID).ToString();
