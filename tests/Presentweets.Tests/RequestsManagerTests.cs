@@ -24,15 +24,15 @@ namespace Presentweets.Tests
             manager.AddFailedRequestEventHandler(typeof(Request), r => { lock (calls) calls.Add("failed:" + r.Error.Message); done.Signal(); });
             Assert.Throws<ArgumentException>(() => manager.AddSuccessfulRequestEventHandler(typeof(string), r => { }));
 
+            Thread thread = new Thread(manager.Run) { IsBackground = true };
+            thread.Start();
             manager.NewRequest(new Request { Work = () => "a" });
             manager.NewRequest(new Request { Work = () => "b" }, r => { lock (calls) calls.Add("own:" + r.Result); done.Signal(); });
             manager.NewRequest(new Request { Work = () => { throw new InvalidOperationException("c"); } });
-            // queued before the worker starts: Run reads the handler tables outside its lock
-            Thread thread = new Thread(manager.Run) { IsBackground = true };
-            thread.Start();
 
             Assert.True(done.Wait(10000));
             manager.Stop();
+            Assert.True(thread.Join(10000), "Stop ends a worker waiting on an empty queue");
             Assert.Equal(new[] { "type:a", "own:b", "failed:c" }, calls);
         }
     }

@@ -19,12 +19,12 @@ namespace CommonUtilities.Exceptions
 
         /// <summary>
         /// Constructs a new TwitterInvalidAuthenticationException with the supplied token
-        /// and tokenSecret.
+        /// and tokenSecret. The message names the token only, so the secret is never shown.
         /// </summary>
         /// <param name="token">The token</param>
         /// <param name="tokenSecret">The tokenSecret.</param>
         public TwitterInvalidAuthenticationException(string token, string tokenSecret)
-            : base(Resources.TWITTER_INVALID_AUTHENTICATION_CREDENTIALS + ", " + Resources.TOKEN + " = " + token + ", " + Resources.TOKEN_SECRET + " = " + tokenSecret)
+            : base(Resources.TWITTER_INVALID_AUTHENTICATION_CREDENTIALS + ", " + Resources.TOKEN + " = " + token)
         {
         }
     }

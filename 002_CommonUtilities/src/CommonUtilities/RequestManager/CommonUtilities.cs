@@ -81,7 +81,10 @@ namespace CommonUtilities.RequestManager
             {
                 throw new ArgumentException("The type must subclass \"IRequest\"");
             }
-            this.successfullRequestHandlers[t] = eventHandler;
+            lock (this.requestsLock)
+            {
+                this.successfullRequestHandlers[t] = eventHandler;
+            }
         }
 
         public void AddFailedRequestEventHandler(Type t, FailedRequestEventHandler eventHandler)
@@ -90,7 +93,10 @@ namespace CommonUtilities.RequestManager
             {
                 throw new ArgumentException("The type must subclass \"IRequest\"");
             }
-            this.failedRequestHandlers[t] = eventHandler;
+            lock (this.requestsLock)
+            {
+                this.failedRequestHandlers[t] = eventHandler;
+            }
         }
 
         public void Run()
@@ -100,7 +106,7 @@ namespace CommonUtilities.RequestManager
             {
                 lock (this.requestsLock)
                 {
-                    while (this.requests.Count == 0)
+                    while (this.requests.Count == 0 && !this.stop)
                     {
                         Monitor.Wait(this.requestsLock);
                     }
@@ -120,14 +126,20 @@ namespace CommonUtilities.RequestManager
                     {
                         object res = iRequest.Submit();
                         SuccessfulRequestEventHandler successEventHandler;
-                        if (this.successfullRequestHandlersForObjects.TryGetValue(iRequest, out successEventHandler))
+                        bool ownHandler, typeHandler;
+                        lock (this.requestsLock)
+                        {
+                            ownHandler = this.successfullRequestHandlersForObjects.TryGetValue(iRequest, out successEventHandler);
+                            typeHandler = !ownHandler && this.successfullRequestHandlers.TryGetValue(iRequest.GetType(), out successEventHandler);
+                        }
+                        if (ownHandler)
                         {
                             if (successEventHandler != null)
                             {
                                 successEventHandler(new SuccessfulRequestResponse(iRequest, res));
                             }
                         }
-                        else if (this.successfullRequestHandlers.TryGetValue(iRequest.GetType(), out successEventHandler))
+                        else if (typeHandler)
                         {
                             successEventHandler(new SuccessfulRequestResponse(iRequest, res));
                         }
@@ -135,20 +147,28 @@ namespace CommonUtilities.RequestManager
                     catch (Exception ex)
                     {
                         FailedRequestEventHandler failureEventHandler;
-                        if (this.failedRequestHandlersForObjects.TryGetValue(iRequest, out failureEventHandler))
+                        bool ownHandler, typeHandler;
+                        lock (this.requestsLock)
+                        {
+                            ownHandler = this.failedRequestHandlersForObjects.TryGetValue(iRequest, out failureEventHandler);
+                            typeHandler = !ownHandler && this.failedRequestHandlers.TryGetValue(iRequest.GetType(), out failureEventHandler);
+                        }
+                        if (ownHandler)
                         {
                             if (failureEventHandler != null)
                             {
                                 failureEventHandler(new FailedRequestResponse(iRequest, ex));
                             }
                         }
-                        else if (this.failedRequestHandlers.TryGetValue(iRequest.GetType(), out failureEventHandler))
+                        else if (typeHandler)
                         {
                             failureEventHandler(new FailedRequestResponse(iRequest, ex));
                         }
                     }
                     lock (this.requestsLock)
                     {
+                        this.successfullRequestHandlersForObjects.Remove(iRequest);
+                        this.failedRequestHandlersForObjects.Remove(iRequest);
                         count = this.requests.Count;
                     }
                 }
@@ -157,7 +177,11 @@ namespace CommonUtilities.RequestManager
 
         public void Stop()
         {
-            this.stop = true;
+            lock (this.requestsLock)
+            {
+                this.stop = true;
+                Monitor.PulseAll(this.requestsLock);
+            }
         }
     }
 }
