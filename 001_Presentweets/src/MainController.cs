@@ -81,6 +81,11 @@ namespace Presentweets
 		/// reference, and handle its result on its own.
 		/// </summary>
 		UpdateStatusRequest promotionalTweetRequest;
+		/// <summary>
+		/// The presentation the announcement is for, and whether its one new attempt is queued.
+		/// </summary>
+		Presentation promotionalTweetPresentation;
+		bool promotionalTweetRetried;
 		InformativeMessagesManager messagesManager;
 
 		/// <summary>
@@ -545,6 +550,7 @@ namespace Presentweets
 				int currentSlideIndex = slideShow.View.Slide.SlideIndex;
 				// If we are in the first slide, we tweet the promotional tweet
 				if (currentSlideIndex == 1) {
+					promotionalTweetRetried = false;
 					UploadPromotionalTweet(slideShow.Presentation);
 				}
 			}
@@ -571,6 +577,7 @@ namespace Presentweets
 				message = Properties.Resources.PRESENTATION_BEING_TWEETED_BY + " (" + presentationIdAsString + ")";
 				// The request is kept in the field before it is queued, so the handlers can
 				// recognise its result.
+				promotionalTweetPresentation = presentation;
 				promotionalTweetRequest = new UpdateStatusRequest(
 						message.Substring(0, (message.Length > 140) ? 140 : message.Length),
 						Properties.OAuthCredentials.CONSUMER_KEY,
@@ -600,9 +607,8 @@ namespace Presentweets
 			}
 		}
 		/// <summary>
-		/// If the announcement fails, a new one is built from the active presentation and queued.
-		/// Its number differs because the millisecond changes, and every later failure queues
-		/// another attempt.
+		/// If the announcement fails, a new one is built for the same presentation and queued once.
+		/// Its number differs because the millisecond changes; if it fails too, none is sent.
 		/// </summary>
 		private void failedUpdateStatusHandler(FailedRequestResponse response) {
 			if (response.OriginalRequest != promotionalTweetRequest) {
@@ -611,8 +617,9 @@ namespace Presentweets
 				else
 					ShowMessage(response.Error.Message);
 			}
-			else {
-				UploadPromotionalTweet(Application.ActivePresentation);
+			else if (!promotionalTweetRetried) {
+				promotionalTweetRetried = true;
+				UploadPromotionalTweet(promotionalTweetPresentation);
 			}
 		}
 		/// <summary>
@@ -624,7 +631,10 @@ namespace Presentweets
 
 			try
 			{
-				associatedForm = shorteningRequests[(ShortenURLRequest)response.OriginalRequest];
+				lock (shorteningRequests)
+				{
+					associatedForm = shorteningRequests[(ShortenURLRequest)response.OriginalRequest];
+				}
 				associatedForm.BeginInvoke((MethodInvoker)delegate
 				{
 					associatedForm.ReplaceURL(((ShortenURLRequest)response.OriginalRequest).LongURL, (string)response.Result);
@@ -633,7 +643,10 @@ namespace Presentweets
 			catch (KeyNotFoundException) { }
 			finally
 			{
-				shorteningRequests.Remove((ShortenURLRequest)response.OriginalRequest);
+				lock (shorteningRequests)
+				{
+					shorteningRequests.Remove((ShortenURLRequest)response.OriginalRequest);
+				}
 			}
 		}
 
@@ -825,7 +838,10 @@ namespace Presentweets
 			// The form is registered before the request is queued, so the success handler can find
 			// it. Asking again with the same request object would throw, because Add rejects
 			// duplicate keys.
-			this.shorteningRequests.Add(newRequest, tweetInsertionForm);
+			lock (this.shorteningRequests)
+			{
+				this.shorteningRequests.Add(newRequest, tweetInsertionForm);
+			}
 			this.requestsManager.NewRequest(newRequest);
 		}
 

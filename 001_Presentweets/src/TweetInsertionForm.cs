@@ -127,9 +127,8 @@ namespace Presentweets
                         }
                         else
                         {//we'll continue looking for a match on the text
-                            // The scan index moves forward by the length of the run that did not
-                            // match.
-                            textIndex += match.Length;
+                            // The scan goes on from the end of the run that did not match.
+                            textIndex = match.Index + match.Length;
                             if (textIndex >= newString.Length)
                             {
                                 found = true;
@@ -150,10 +149,9 @@ namespace Presentweets
             }
             // Assigning Text raises TextChanged, which also refreshes the character count.
             this.tweetTextBox.Text = newString;
-            // The caret target is the old selection end plus offset. A caret at 30 after one such
-            // replacement gives 30 - 6 = 24, added to the SelectionStart that is left after the
-            // Text assignment.
-            this.tweetTextBox.SelectionStart += selectionStart + offset;
+            // The caret goes to the old selection end plus offset. A caret at 30 after one such
+            // replacement goes to 30 - 6 = 24.
+            this.tweetTextBox.SelectionStart = selectionStart + offset;
         }
         /// <summary>
         /// Treats clipboard copy events, and scans for pasted URLs.

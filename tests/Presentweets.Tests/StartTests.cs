@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Threading;
 using CommonUtilities;
 using CommonUtilities.TwitterAPI;
 using CommonUtilities.TwitterAPI.JsonDataContracts;
@@ -58,6 +59,30 @@ namespace Presentweets.Tests
 
             Assert.StartsWith(Resources.PRESENTATION_BEING_TWEETED_BY + " (", posted[0]);
             Assert.Equal(new[] { "Welcome #talk", "First point #talk", "Second point #talk", "Done #talk" }, posted.GetRange(1, posted.Count - 1));
+        }
+
+        [Fact]
+        public void AFailedAnnouncementIsSentAgainOnceOnly()
+        {
+            OAuthUserData user = standIn.SignIn("fran");
+            MainController.Instance.GlobalConfiguration.Enabled = true;
+            Application application = StartAddIn("No blocks");
+
+            standIn.Stop();
+            application.StartSlideShow(1);
+            application.EndSlideShow();
+            Thread.Sleep(1000);
+            standIn.Restart();
+            Thread.Sleep(1000);
+            MainController.Instance.UploadTweet("Back online");
+
+            List<string> posted = new List<string>();
+            using (TwitterStreamingController stream = new TwitterStreamingController(OAuthCredentials.CONSUMER_KEY, OAuthCredentials.CONSUMER_SECRET, user.Token, user.TokenSecret,
+                standIn.BaseAddress + "/1.1/statuses/filter.json", new Dictionary<string, string>()))
+                while (posted.Count == 0 || !posted[posted.Count - 1].StartsWith("Back online"))
+                    posted.Add(Tweet.ReadFromJSON(stream.ReadLine(), typeof(StandardTweetDataContract)).Text);
+
+            Assert.Single(posted);
         }
 
         [Fact]

@@ -8,6 +8,7 @@ using System.Linq;
 using System.Net;
 using System.Text.RegularExpressions;
 using System.Threading;
+using System.Windows.Forms;
 using CommonUtilities;
 using CommonUtilities.Exceptions;
 using CommonUtilities.RequestManager;
@@ -53,6 +54,14 @@ namespace Presentweets.Tests
             Dictionary<string, string> bitLyAccounts = new Dictionary<string, string> { { "presenter", "R_presenter" }, { "busy", "R_busy" } };
             this.server = new WebStandIn.Server(new Uri(BaseAddress).Port, OAuthCredentials.CONSUMER_KEY, OAuthCredentials.CONSUMER_SECRET, bitLyAccounts, 2);
             this.server.Start();
+        }
+
+        /// <summary>
+        /// Stops the stand-in, so that calls to it are refused until Restart.
+        /// </summary>
+        public void Stop()
+        {
+            this.server.Dispose();
         }
 
         /// <summary>
@@ -160,6 +169,16 @@ namespace Presentweets.Tests
             Assert.Throws<BitLyUnknownErrorException>(() => new ShortenURLRequest("post:", "busy", "R_busy").Submit());
             new ShortenURLRequest("http://example.com/", "busy", "R_busy").Submit();
             Assert.Throws<BitLyRateLimitException>(() => new ShortenURLRequest("http://example.com/", "busy", "R_busy").Submit());
+
+            // A short link that comes back after its long link was removed leaves the caret be.
+            using (TweetInsertionForm insertion = new TweetInsertionForm())
+            {
+                TextBox text = (TextBox)insertion.Controls.Find("tweetTextBox", true)[0];
+                text.Text = "Talk notes here";
+                text.SelectionStart = 4;
+                insertion.ReplaceURL("http://example.com/slides?id=1", first);
+                Assert.Equal(4, text.SelectionStart);
+            }
         }
     }
 }
