@@ -550,6 +550,7 @@ namespace Presentweets
 				int currentSlideIndex = slideShow.View.Slide.SlideIndex;
 				// If we are in the first slide, we tweet the promotional tweet
 				if (currentSlideIndex == 1) {
+					promotionalTweetPresentation = slideShow.Presentation;
 					promotionalTweetRetried = false;
 					UploadPromotionalTweet(slideShow.Presentation);
 				}
@@ -577,7 +578,6 @@ namespace Presentweets
 				message = Properties.Resources.PRESENTATION_BEING_TWEETED_BY + " (" + presentationIdAsString + ")";
 				// The request is kept in the field before it is queued, so the handlers can
 				// recognise its result.
-				promotionalTweetPresentation = presentation;
 				promotionalTweetRequest = new UpdateStatusRequest(
 						message.Substring(0, (message.Length > 140) ? 140 : message.Length),
 						Properties.OAuthCredentials.CONSUMER_KEY,
