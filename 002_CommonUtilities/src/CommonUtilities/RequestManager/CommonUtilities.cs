@@ -49,10 +49,10 @@ namespace CommonUtilities.RequestManager
         {
             this.stop = false;
             this.requests = new Queue<IRequest>();
-            this.successfullRequestHandlers = (IDictionary<Type, SuccessfulRequestEventHandler>)new Dictionary<Type, SuccessfulRequestEventHandler>();
-            this.failedRequestHandlers = (IDictionary<Type, FailedRequestEventHandler>)new Dictionary<Type, FailedRequestEventHandler>();
-            this.successfullRequestHandlersForObjects = (IDictionary<IRequest, SuccessfulRequestEventHandler>)new Dictionary<IRequest, SuccessfulRequestEventHandler>();
-            this.failedRequestHandlersForObjects = (IDictionary<IRequest, FailedRequestEventHandler>)new Dictionary<IRequest, FailedRequestEventHandler>();
+            this.successfullRequestHandlers = new Dictionary<Type, SuccessfulRequestEventHandler>();
+            this.failedRequestHandlers = new Dictionary<Type, FailedRequestEventHandler>();
+            this.successfullRequestHandlersForObjects = new Dictionary<IRequest, SuccessfulRequestEventHandler>();
+            this.failedRequestHandlersForObjects = new Dictionary<IRequest, FailedRequestEventHandler>();
         }
 
         public void NewRequest(IRequest request)
@@ -77,7 +77,7 @@ namespace CommonUtilities.RequestManager
 
         public void AddSuccessfulRequestEventHandler(Type t, SuccessfulRequestEventHandler eventHandler)
         {
-            if (t.GetInterface(typeof(IRequest).FullName) == (Type)null)
+            if (t.GetInterface(typeof(IRequest).FullName) == null)
             {
                 throw new ArgumentException("The type must subclass \"IRequest\"");
             }
@@ -89,7 +89,7 @@ namespace CommonUtilities.RequestManager
 
         public void AddFailedRequestEventHandler(Type t, FailedRequestEventHandler eventHandler)
         {
-            if (t.GetInterface(typeof(IRequest).FullName) == (Type)null)
+            if (t.GetInterface(typeof(IRequest).FullName) == null)
             {
                 throw new ArgumentException("The type must subclass \"IRequest\"");
             }
@@ -117,31 +117,31 @@ namespace CommonUtilities.RequestManager
                 }
                 while (count != 0)
                 {
-                    IRequest iRequest;
+                    IRequest request;
                     lock (this.requestsLock)
                     {
-                        iRequest = this.requests.Dequeue();
+                        request = this.requests.Dequeue();
                     }
                     try
                     {
-                        object res = iRequest.Submit();
+                        object result = request.Submit();
                         SuccessfulRequestEventHandler successEventHandler;
                         bool ownHandler, typeHandler;
                         lock (this.requestsLock)
                         {
-                            ownHandler = this.successfullRequestHandlersForObjects.TryGetValue(iRequest, out successEventHandler);
-                            typeHandler = !ownHandler && this.successfullRequestHandlers.TryGetValue(iRequest.GetType(), out successEventHandler);
+                            ownHandler = this.successfullRequestHandlersForObjects.TryGetValue(request, out successEventHandler);
+                            typeHandler = !ownHandler && this.successfullRequestHandlers.TryGetValue(request.GetType(), out successEventHandler);
                         }
                         if (ownHandler)
                         {
                             if (successEventHandler != null)
                             {
-                                successEventHandler(new SuccessfulRequestResponse(iRequest, res));
+                                successEventHandler(new SuccessfulRequestResponse(request, result));
                             }
                         }
                         else if (typeHandler)
                         {
-                            successEventHandler(new SuccessfulRequestResponse(iRequest, res));
+                            successEventHandler(new SuccessfulRequestResponse(request, result));
                         }
                     }
                     catch (Exception ex)
@@ -150,25 +150,25 @@ namespace CommonUtilities.RequestManager
                         bool ownHandler, typeHandler;
                         lock (this.requestsLock)
                         {
-                            ownHandler = this.failedRequestHandlersForObjects.TryGetValue(iRequest, out failureEventHandler);
-                            typeHandler = !ownHandler && this.failedRequestHandlers.TryGetValue(iRequest.GetType(), out failureEventHandler);
+                            ownHandler = this.failedRequestHandlersForObjects.TryGetValue(request, out failureEventHandler);
+                            typeHandler = !ownHandler && this.failedRequestHandlers.TryGetValue(request.GetType(), out failureEventHandler);
                         }
                         if (ownHandler)
                         {
                             if (failureEventHandler != null)
                             {
-                                failureEventHandler(new FailedRequestResponse(iRequest, ex));
+                                failureEventHandler(new FailedRequestResponse(request, ex));
                             }
                         }
                         else if (typeHandler)
                         {
-                            failureEventHandler(new FailedRequestResponse(iRequest, ex));
+                            failureEventHandler(new FailedRequestResponse(request, ex));
                         }
                     }
                     lock (this.requestsLock)
                     {
-                        this.successfullRequestHandlersForObjects.Remove(iRequest);
-                        this.failedRequestHandlersForObjects.Remove(iRequest);
+                        this.successfullRequestHandlersForObjects.Remove(request);
+                        this.failedRequestHandlersForObjects.Remove(request);
                         count = this.requests.Count;
                     }
                 }
@@ -215,7 +215,7 @@ namespace CommonUtilities.TwitterAPI
 
         public OAuthDataCollection()
         {
-            this.users = (IDictionary<string, OAuthUserData>)new Dictionary<string, OAuthUserData>();
+            this.users = new Dictionary<string, OAuthUserData>();
         }
 
         public OAuthUserData GetUser(string screenName)
@@ -226,7 +226,7 @@ namespace CommonUtilities.TwitterAPI
             }
             catch (KeyNotFoundException)
             {
-                return (OAuthUserData)null;
+                return null;
             }
         }
 
@@ -242,8 +242,8 @@ namespace CommonUtilities.TwitterAPI
 
         public IList<OAuthUserData> GetUserList()
         {
-            IList<OAuthUserData> list = (IList<OAuthUserData>)new List<OAuthUserData>();
-            foreach (KeyValuePair<string, OAuthUserData> user in (IEnumerable<KeyValuePair<string, OAuthUserData>>)this.users)
+            IList<OAuthUserData> list = new List<OAuthUserData>();
+            foreach (KeyValuePair<string, OAuthUserData> user in this.users)
                 list.Add(user.Value);
             return list;
         }
@@ -254,12 +254,12 @@ namespace CommonUtilities.TwitterAPI
             {
                 throw new IOException("Cannot write into the Stream");
             }
-            XmlTextWriter xmlTextWriter = new XmlTextWriter((Stream)outputStream, Encoding.UTF8);
+            XmlTextWriter xmlTextWriter = new XmlTextWriter(outputStream, Encoding.UTF8);
             xmlTextWriter.Formatting = Formatting.Indented;
             xmlTextWriter.WriteStartDocument();
             xmlTextWriter.WriteStartElement("OAuthData");
-            IList<OAuthUserData> iList = oauthData.GetUserList();
-            foreach (OAuthUserData oAuthUserData in (IEnumerable<OAuthUserData>)iList)
+            IList<OAuthUserData> userList = oauthData.GetUserList();
+            foreach (OAuthUserData oAuthUserData in userList)
             {
                 xmlTextWriter.WriteStartElement("User");
                 xmlTextWriter.WriteStartElement("ScreenName");
@@ -285,34 +285,34 @@ namespace CommonUtilities.TwitterAPI
                 throw new IOException("Cannot read from the Stream");
             }
             OAuthDataCollection oAuthDataCollection = new OAuthDataCollection();
-            using (XmlTextReader xmlTextReader1 = new XmlTextReader(inputStream))
+            using (XmlTextReader xmlTextReader = new XmlTextReader(inputStream))
             {
-                xmlTextReader1.DtdProcessing = DtdProcessing.Prohibit;
-                xmlTextReader1.XmlResolver = null;
-                while (xmlTextReader1.Read())
+                xmlTextReader.DtdProcessing = DtdProcessing.Prohibit;
+                xmlTextReader.XmlResolver = null;
+                while (xmlTextReader.Read())
                 {
-                    if (xmlTextReader1.NodeType == XmlNodeType.Element && xmlTextReader1.Name.Equals("User"))
+                    if (xmlTextReader.NodeType == XmlNodeType.Element && xmlTextReader.Name.Equals("User"))
                     {
-                        string screenName = (string)null;
-                        string token = (string)null;
-                        string tokenSecret = (string)null;
-                        while (xmlTextReader1.NodeType != XmlNodeType.EndElement || !xmlTextReader1.Name.Equals("User"))
+                        string screenName = null;
+                        string token = null;
+                        string tokenSecret = null;
+                        while (xmlTextReader.NodeType != XmlNodeType.EndElement || !xmlTextReader.Name.Equals("User"))
                         {
-                            xmlTextReader1.Read();
-                            if (xmlTextReader1.NodeType == XmlNodeType.Element && xmlTextReader1.Name.Equals("ScreenName"))
+                            xmlTextReader.Read();
+                            if (xmlTextReader.NodeType == XmlNodeType.Element && xmlTextReader.Name.Equals("ScreenName"))
                             {
-                                xmlTextReader1.Read();
-                                screenName = xmlTextReader1.Value;
+                                xmlTextReader.Read();
+                                screenName = xmlTextReader.Value;
                             }
-                            else if (xmlTextReader1.NodeType == XmlNodeType.Element && xmlTextReader1.Name.Equals("Token"))
+                            else if (xmlTextReader.NodeType == XmlNodeType.Element && xmlTextReader.Name.Equals("Token"))
                             {
-                                xmlTextReader1.Read();
-                                token = Cypher.DecryptString(xmlTextReader1.Value);
+                                xmlTextReader.Read();
+                                token = Cypher.DecryptString(xmlTextReader.Value);
                             }
-                            else if (xmlTextReader1.NodeType == XmlNodeType.Element && xmlTextReader1.Name.Equals("TokenSecret"))
+                            else if (xmlTextReader.NodeType == XmlNodeType.Element && xmlTextReader.Name.Equals("TokenSecret"))
                             {
-                                xmlTextReader1.Read();
-                                tokenSecret = Cypher.DecryptString(xmlTextReader1.Value);
+                                xmlTextReader.Read();
+                                tokenSecret = Cypher.DecryptString(xmlTextReader.Value);
                             }
                         }
                         if (screenName != null && token != null && tokenSecret != null)
@@ -422,7 +422,7 @@ namespace CommonUtilities.TwitterAPI.JsonDataContracts
             tweet.User = this.User.GetUser();
             if (this.CreatedAt != null)
             {
-                tweet.CreatedAt = DateTime.SpecifyKind(DateTime.ParseExact(this.CreatedAt, "ddd MMM dd HH:mm:ss +0000 yyyy", (IFormatProvider)CultureInfo.InvariantCulture), DateTimeKind.Utc);
+                tweet.CreatedAt = DateTime.SpecifyKind(DateTime.ParseExact(this.CreatedAt, "ddd MMM dd HH:mm:ss +0000 yyyy", CultureInfo.InvariantCulture), DateTimeKind.Utc);
             }
             return tweet;
         }
@@ -437,123 +437,40 @@ namespace CommonUtilities.UI
         private const int WM_PASTE = 770;
         private const int WM_COPY = 769;
         private const int WM_CUT = 768;
-        private AdvancedTextBox.ClipboardEventHandler copyEventHandler;
-        private AdvancedTextBox.ClipboardEventHandler cutEventHandler;
-        private AdvancedTextBox.ClipboardEventHandler pasteEventHandler;
 
-        public event AdvancedTextBox.ClipboardEventHandler CopyEvent
-        {
-            add
-            {
-                AdvancedTextBox.ClipboardEventHandler eventHandler = this.copyEventHandler;
-                AdvancedTextBox.ClipboardEventHandler clipboardEventHandler;
-                do
-                {
-                    clipboardEventHandler = eventHandler;
-                    AdvancedTextBox.ClipboardEventHandler value2 = (AdvancedTextBox.ClipboardEventHandler)Delegate.Combine((Delegate)clipboardEventHandler, (Delegate)value);
-                    eventHandler = Interlocked.CompareExchange<AdvancedTextBox.ClipboardEventHandler>(ref this.copyEventHandler, value2, clipboardEventHandler);
-                }
-                while (eventHandler != clipboardEventHandler);
-            }
-            remove
-            {
-                AdvancedTextBox.ClipboardEventHandler eventHandler = this.copyEventHandler;
-                AdvancedTextBox.ClipboardEventHandler clipboardEventHandler;
-                do
-                {
-                    clipboardEventHandler = eventHandler;
-                    AdvancedTextBox.ClipboardEventHandler value2 = (AdvancedTextBox.ClipboardEventHandler)Delegate.Remove((Delegate)clipboardEventHandler, (Delegate)value);
-                    eventHandler = Interlocked.CompareExchange<AdvancedTextBox.ClipboardEventHandler>(ref this.copyEventHandler, value2, clipboardEventHandler);
-                }
-                while (eventHandler != clipboardEventHandler);
-            }
-        }
-
-        public event AdvancedTextBox.ClipboardEventHandler CutEvent
-        {
-            add
-            {
-                AdvancedTextBox.ClipboardEventHandler eventHandler = this.cutEventHandler;
-                AdvancedTextBox.ClipboardEventHandler clipboardEventHandler;
-                do
-                {
-                    clipboardEventHandler = eventHandler;
-                    AdvancedTextBox.ClipboardEventHandler value2 = (AdvancedTextBox.ClipboardEventHandler)Delegate.Combine((Delegate)clipboardEventHandler, (Delegate)value);
-                    eventHandler = Interlocked.CompareExchange<AdvancedTextBox.ClipboardEventHandler>(ref this.cutEventHandler, value2, clipboardEventHandler);
-                }
-                while (eventHandler != clipboardEventHandler);
-            }
-            remove
-            {
-                AdvancedTextBox.ClipboardEventHandler eventHandler = this.cutEventHandler;
-                AdvancedTextBox.ClipboardEventHandler clipboardEventHandler;
-                do
-                {
-                    clipboardEventHandler = eventHandler;
-                    AdvancedTextBox.ClipboardEventHandler value2 = (AdvancedTextBox.ClipboardEventHandler)Delegate.Remove((Delegate)clipboardEventHandler, (Delegate)value);
-                    eventHandler = Interlocked.CompareExchange<AdvancedTextBox.ClipboardEventHandler>(ref this.cutEventHandler, value2, clipboardEventHandler);
-                }
-                while (eventHandler != clipboardEventHandler);
-            }
-        }
-
-        public event AdvancedTextBox.ClipboardEventHandler PasteEvent
-        {
-            add
-            {
-                AdvancedTextBox.ClipboardEventHandler eventHandler = this.pasteEventHandler;
-                AdvancedTextBox.ClipboardEventHandler clipboardEventHandler;
-                do
-                {
-                    clipboardEventHandler = eventHandler;
-                    AdvancedTextBox.ClipboardEventHandler value2 = (AdvancedTextBox.ClipboardEventHandler)Delegate.Combine((Delegate)clipboardEventHandler, (Delegate)value);
-                    eventHandler = Interlocked.CompareExchange<AdvancedTextBox.ClipboardEventHandler>(ref this.pasteEventHandler, value2, clipboardEventHandler);
-                }
-                while (eventHandler != clipboardEventHandler);
-            }
-            remove
-            {
-                AdvancedTextBox.ClipboardEventHandler eventHandler = this.pasteEventHandler;
-                AdvancedTextBox.ClipboardEventHandler clipboardEventHandler;
-                do
-                {
-                    clipboardEventHandler = eventHandler;
-                    AdvancedTextBox.ClipboardEventHandler value2 = (AdvancedTextBox.ClipboardEventHandler)Delegate.Remove((Delegate)clipboardEventHandler, (Delegate)value);
-                    eventHandler = Interlocked.CompareExchange<AdvancedTextBox.ClipboardEventHandler>(ref this.pasteEventHandler, value2, clipboardEventHandler);
-                }
-                while (eventHandler != clipboardEventHandler);
-            }
-        }
+        public event ClipboardEventHandler CopyEvent;
+        public event ClipboardEventHandler CutEvent;
+        public event ClipboardEventHandler PasteEvent;
 
         protected override void WndProc(ref Message m)
         {
             base.WndProc(ref m);
             if (m.Msg == WM_CUT)
             {
-                if (this.cutEventHandler == null)
+                if (this.CutEvent == null)
                 {
                     return;
                 }
 
-                this.cutEventHandler((object)this, new ClipboardEventArgs(this.SelectedText));
+                this.CutEvent(this, new ClipboardEventArgs(this.SelectedText));
             }
             else if (m.Msg == WM_COPY)
             {
-                if (this.copyEventHandler == null)
+                if (this.CopyEvent == null)
                 {
                     return;
                 }
 
-                this.copyEventHandler((object)this, new ClipboardEventArgs(this.SelectedText));
+                this.CopyEvent(this, new ClipboardEventArgs(this.SelectedText));
             }
             else
             {
-                if (m.Msg != WM_PASTE || this.pasteEventHandler == null)
+                if (m.Msg != WM_PASTE || this.PasteEvent == null)
                 {
                     return;
                 }
 
-                this.pasteEventHandler((object)this, new ClipboardEventArgs(Clipboard.GetText()));
+                this.PasteEvent(this, new ClipboardEventArgs(Clipboard.GetText()));
             }
         }
 
@@ -623,13 +540,13 @@ namespace CommonUtilities.TwitterAPI
                     this.responseReader = new StreamReader(this.response.GetResponseStream(), Encoding.UTF8);
                     this.streamingStarted = true;
                 }
-                string str = this.responseReader.ReadLine();
-                if (str == null)
+                string line = this.responseReader.ReadLine();
+                if (line == null)
                 {
                     throw new WebException("There was an unknown problem on Twitter's server");
                 }
                 this.waitTime = 0;
-                return str;
+                return line;
             }
             catch (WebException ex)
             {
@@ -652,7 +569,7 @@ namespace CommonUtilities.TwitterAPI
                     }
                 }
                 this.CloseConnections();
-                throw new CommonUtilities.Exceptions.StreamingMustWaitException(this.waitTime, "There was an error accessing the streaming API", (Exception)ex);
+                throw new CommonUtilities.Exceptions.StreamingMustWaitException(this.waitTime, "There was an error accessing the streaming API", ex);
             }
             catch (Exception)
             {
@@ -679,16 +596,16 @@ namespace CommonUtilities.TwitterAPI
             {
                 url = url + "?";
             }
-            foreach (KeyValuePair<string, string> parameter in (IEnumerable<KeyValuePair<string, string>>)this.parameters)
+            foreach (KeyValuePair<string, string> parameter in this.parameters)
                 url = url + parameter.Key + "=" + HttpUtilities.UpperCaseUrlEncode(parameter.Value) + "&";
             if (this.parameters.Count != 0)
             {
                 url = url.Substring(0, url.Length - 1);
             }
             OAuth.Manager manager = HttpUtilities.InitializeTwitterOAuthManager(this.consumerKey, this.consumerSecret, this.token, this.tokenSecret);
-            string str = manager.GenerateAuthzHeader(url, "POST");
+            string authorizationHeader = manager.GenerateAuthzHeader(url, "POST");
             HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(url);
-            httpWebRequest.Headers.Add("Authorization", str);
+            httpWebRequest.Headers.Add("Authorization", authorizationHeader);
             httpWebRequest.Method = "POST";
             httpWebRequest.ContentLength = 0;
             return httpWebRequest;
@@ -699,17 +616,17 @@ namespace CommonUtilities.TwitterAPI
             if (this.responseReader != null)
             {
                 this.responseReader.Close();
-                this.responseReader = (StreamReader)null;
+                this.responseReader = null;
             }
             if (this.response != null)
             {
                 this.response.Close();
-                this.response = (HttpWebResponse)null;
+                this.response = null;
             }
             if (this.request != null)
             {
                 this.request.Abort();
-                this.request = (HttpWebRequest)null;
+                this.request = null;
             }
             this.streamingStarted = false;
         }
