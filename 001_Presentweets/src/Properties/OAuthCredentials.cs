@@ -33,12 +33,12 @@ namespace Presentweets.Properties
         {
             get
             {
-                if (Presentweets.Properties.OAuthCredentials.resourceMan == null)
+                if (resourceMan == null)
                 {
-                    ResourceManager resourceManager = new ResourceManager("Presentweets.Properties.OAuthCredentials", typeof (Presentweets.Properties.OAuthCredentials).Assembly);
-                    Presentweets.Properties.OAuthCredentials.resourceMan = resourceManager;
+                    ResourceManager resourceManager = new ResourceManager("Presentweets.Properties.OAuthCredentials", typeof(OAuthCredentials).Assembly);
+                    resourceMan = resourceManager;
                 }
-                return Presentweets.Properties.OAuthCredentials.resourceMan;
+                return resourceMan;
             }
         }
 
@@ -51,11 +51,11 @@ namespace Presentweets.Properties
         {
             get
             {
-                return Presentweets.Properties.OAuthCredentials.resourceCulture;
+                return resourceCulture;
             }
             set
             {
-                Presentweets.Properties.OAuthCredentials.resourceCulture = value;
+                resourceCulture = value;
             }
         }
 
@@ -66,7 +66,7 @@ namespace Presentweets.Properties
         {
             get
             {
-                return Presentweets.Properties.OAuthCredentials.ResourceManager.GetString("CONSUMER_KEY", Presentweets.Properties.OAuthCredentials.resourceCulture);
+                return ResourceManager.GetString("CONSUMER_KEY", resourceCulture);
             }
         }
 
@@ -77,7 +77,7 @@ namespace Presentweets.Properties
         {
             get
             {
-                return Presentweets.Properties.OAuthCredentials.ResourceManager.GetString("CONSUMER_SECRET", Presentweets.Properties.OAuthCredentials.resourceCulture);
+                return ResourceManager.GetString("CONSUMER_SECRET", resourceCulture);
             }
         }
     }

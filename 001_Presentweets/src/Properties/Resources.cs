@@ -33,12 +33,12 @@ namespace Presentweets.Properties
         {
             get
             {
-                if (Presentweets.Properties.Resources.resourceMan == null)
+                if (resourceMan == null)
                 {
-                    ResourceManager resourceManager = new ResourceManager("Presentweets.Properties.Resources", typeof (Presentweets.Properties.Resources).Assembly);
-                    Presentweets.Properties.Resources.resourceMan = resourceManager;
+                    ResourceManager resourceManager = new ResourceManager("Presentweets.Properties.Resources", typeof(Resources).Assembly);
+                    resourceMan = resourceManager;
                 }
-                return Presentweets.Properties.Resources.resourceMan;
+                return resourceMan;
             }
         }
 
@@ -51,11 +51,11 @@ namespace Presentweets.Properties
         {
             get
             {
-                return Presentweets.Properties.Resources.resourceCulture;
+                return resourceCulture;
             }
             set
             {
-                Presentweets.Properties.Resources.resourceCulture = value;
+                resourceCulture = value;
             }
         }
 
@@ -67,7 +67,7 @@ namespace Presentweets.Properties
         {
             get
             {
-                return Presentweets.Properties.Resources.ResourceManager.GetString("ALREADY_USER_WITH_THE_SAME_NAME_REMOVE_FIRST", Presentweets.Properties.Resources.resourceCulture);
+                return ResourceManager.GetString("ALREADY_USER_WITH_THE_SAME_NAME_REMOVE_FIRST", resourceCulture);
             }
         }
 
@@ -78,7 +78,7 @@ namespace Presentweets.Properties
         {
             get
             {
-                return Presentweets.Properties.Resources.ResourceManager.GetString("API_KEY", Presentweets.Properties.Resources.resourceCulture);
+                return ResourceManager.GetString("API_KEY", resourceCulture);
             }
         }
 
@@ -89,7 +89,7 @@ namespace Presentweets.Properties
         {
             get
             {
-                return Presentweets.Properties.Resources.ResourceManager.GetString("BIT_LY_API_LIMIT_EXCEEDED", Presentweets.Properties.Resources.resourceCulture);
+                return ResourceManager.GetString("BIT_LY_API_LIMIT_EXCEEDED", resourceCulture);
             }
         }
 
@@ -100,7 +100,7 @@ namespace Presentweets.Properties
         {
             get
             {
-                return Presentweets.Properties.Resources.ResourceManager.GetString("BIT_LY_INVALID_AUTHENTICATION_CREDENTIALS", Presentweets.Properties.Resources.resourceCulture);
+                return ResourceManager.GetString("BIT_LY_INVALID_AUTHENTICATION_CREDENTIALS", resourceCulture);
             }
         }
 
@@ -111,7 +111,7 @@ namespace Presentweets.Properties
         {
             get
             {
-                return Presentweets.Properties.Resources.ResourceManager.GetString("BIT_LY_UNKNOWN_ERROR", Presentweets.Properties.Resources.resourceCulture);
+                return ResourceManager.GetString("BIT_LY_UNKNOWN_ERROR", resourceCulture);
             }
         }
 
@@ -122,7 +122,7 @@ namespace Presentweets.Properties
         {
             get
             {
-                return Presentweets.Properties.Resources.ResourceManager.GetString("CHARACTERS_LEFT", Presentweets.Properties.Resources.resourceCulture);
+                return ResourceManager.GetString("CHARACTERS_LEFT", resourceCulture);
             }
         }
 
@@ -133,7 +133,7 @@ namespace Presentweets.Properties
         {
             get
             {
-                return Presentweets.Properties.Resources.ResourceManager.GetString("COULD_NOT_AUTHENTICATE_USER", Presentweets.Properties.Resources.resourceCulture);
+                return ResourceManager.GetString("COULD_NOT_AUTHENTICATE_USER", resourceCulture);
             }
         }
 
@@ -144,7 +144,7 @@ namespace Presentweets.Properties
         {
             get
             {
-                return Presentweets.Properties.Resources.ResourceManager.GetString("COULD_NOT_AUTHENTICATE_USER_CHECK_PIN", Presentweets.Properties.Resources.resourceCulture);
+                return ResourceManager.GetString("COULD_NOT_AUTHENTICATE_USER_CHECK_PIN", resourceCulture);
             }
         }
 
@@ -155,7 +155,7 @@ namespace Presentweets.Properties
         {
             get
             {
-                return Presentweets.Properties.Resources.ResourceManager.GetString("COULD_NOT_LOAD_HELP", Presentweets.Properties.Resources.resourceCulture);
+                return ResourceManager.GetString("COULD_NOT_LOAD_HELP", resourceCulture);
             }
         }
 
@@ -166,7 +166,7 @@ namespace Presentweets.Properties
         {
             get
             {
-                return Presentweets.Properties.Resources.ResourceManager.GetString("COULD_NOT_SAVE_BIT_LY_AUTHENTICATION_FILE", Presentweets.Properties.Resources.resourceCulture);
+                return ResourceManager.GetString("COULD_NOT_SAVE_BIT_LY_AUTHENTICATION_FILE", resourceCulture);
             }
         }
 
@@ -177,7 +177,7 @@ namespace Presentweets.Properties
         {
             get
             {
-                return Presentweets.Properties.Resources.ResourceManager.GetString("COULD_NOT_SAVE_CONFIGURATION_FILE", Presentweets.Properties.Resources.resourceCulture);
+                return ResourceManager.GetString("COULD_NOT_SAVE_CONFIGURATION_FILE", resourceCulture);
             }
         }
 
@@ -188,7 +188,7 @@ namespace Presentweets.Properties
         {
             get
             {
-                return Presentweets.Properties.Resources.ResourceManager.GetString("COULD_NOT_SAVE_TWITTER_AUTHENTICATION_FILE", Presentweets.Properties.Resources.resourceCulture);
+                return ResourceManager.GetString("COULD_NOT_SAVE_TWITTER_AUTHENTICATION_FILE", resourceCulture);
             }
         }
 
@@ -199,7 +199,7 @@ namespace Presentweets.Properties
         {
             get
             {
-                return Presentweets.Properties.Resources.ResourceManager.GetString("COULD_NOT_SHORTEN_LINK", Presentweets.Properties.Resources.resourceCulture);
+                return ResourceManager.GetString("COULD_NOT_SHORTEN_LINK", resourceCulture);
             }
         }
 
@@ -210,7 +210,7 @@ namespace Presentweets.Properties
         {
             get
             {
-                return Presentweets.Properties.Resources.ResourceManager.GetString("COULD_NOT_START_AUTHENTICATION_CHECK_CONNECTION", Presentweets.Properties.Resources.resourceCulture);
+                return ResourceManager.GetString("COULD_NOT_START_AUTHENTICATION_CHECK_CONNECTION", resourceCulture);
             }
         }
 
@@ -221,7 +221,7 @@ namespace Presentweets.Properties
         {
             get
             {
-                return Presentweets.Properties.Resources.ResourceManager.GetString("COULD_NOT_UPDATE_STATUS", Presentweets.Properties.Resources.resourceCulture);
+                return ResourceManager.GetString("COULD_NOT_UPDATE_STATUS", resourceCulture);
             }
         }
 
@@ -232,7 +232,7 @@ namespace Presentweets.Properties
         {
             get
             {
-                return Presentweets.Properties.Resources.ResourceManager.GetString("COULD_NOT_UPDATE_STATUS_FORBIDDEN", Presentweets.Properties.Resources.resourceCulture);
+                return ResourceManager.GetString("COULD_NOT_UPDATE_STATUS_FORBIDDEN", resourceCulture);
             }
         }
 
@@ -243,7 +243,7 @@ namespace Presentweets.Properties
         {
             get
             {
-                return Presentweets.Properties.Resources.ResourceManager.GetString("CURRENTLY_LOGGED_IN_AS", Presentweets.Properties.Resources.resourceCulture);
+                return ResourceManager.GetString("CURRENTLY_LOGGED_IN_AS", resourceCulture);
             }
         }
 
@@ -254,7 +254,7 @@ namespace Presentweets.Properties
         {
             get
             {
-                return Presentweets.Properties.Resources.ResourceManager.GetString("DESCRIPTION", Presentweets.Properties.Resources.resourceCulture);
+                return ResourceManager.GetString("DESCRIPTION", resourceCulture);
             }
         }
 
@@ -265,7 +265,7 @@ namespace Presentweets.Properties
         {
             get
             {
-                return Presentweets.Properties.Resources.ResourceManager.GetString("END_STRING", Presentweets.Properties.Resources.resourceCulture);
+                return ResourceManager.GetString("END_STRING", resourceCulture);
             }
         }
 
@@ -276,7 +276,7 @@ namespace Presentweets.Properties
         {
             get
             {
-                return Presentweets.Properties.Resources.ResourceManager.GetString("ENGLISH", Presentweets.Properties.Resources.resourceCulture);
+                return ResourceManager.GetString("ENGLISH", resourceCulture);
             }
         }
 
@@ -287,7 +287,7 @@ namespace Presentweets.Properties
         {
             get
             {
-                return Presentweets.Properties.Resources.ResourceManager.GetString("ERROR", Presentweets.Properties.Resources.resourceCulture);
+                return ResourceManager.GetString("ERROR", resourceCulture);
             }
         }
 
@@ -298,7 +298,7 @@ namespace Presentweets.Properties
         {
             get
             {
-                return Presentweets.Properties.Resources.ResourceManager.GetString("HTTP_STATUS_CODE", Presentweets.Properties.Resources.resourceCulture);
+                return ResourceManager.GetString("HTTP_STATUS_CODE", resourceCulture);
             }
         }
 
@@ -309,7 +309,7 @@ namespace Presentweets.Properties
         {
             get
             {
-                return Presentweets.Properties.Resources.ResourceManager.GetString("LANGUAGE_CHANGED", Presentweets.Properties.Resources.resourceCulture);
+                return ResourceManager.GetString("LANGUAGE_CHANGED", resourceCulture);
             }
         }
 
@@ -320,7 +320,7 @@ namespace Presentweets.Properties
         {
             get
             {
-                return Presentweets.Properties.Resources.ResourceManager.GetString("MUST_ENTER_VALID_NAME_API_KEY", Presentweets.Properties.Resources.resourceCulture);
+                return ResourceManager.GetString("MUST_ENTER_VALID_NAME_API_KEY", resourceCulture);
             }
         }
 
@@ -331,7 +331,7 @@ namespace Presentweets.Properties
         {
             get
             {
-                return Presentweets.Properties.Resources.ResourceManager.GetString("NO_END_STRING", Presentweets.Properties.Resources.resourceCulture);
+                return ResourceManager.GetString("NO_END_STRING", resourceCulture);
             }
         }
 
@@ -342,7 +342,7 @@ namespace Presentweets.Properties
         {
             get
             {
-                return Presentweets.Properties.Resources.ResourceManager.GetString("NO_SHORTENED_URL_IN_XML_RESPONSE", Presentweets.Properties.Resources.resourceCulture);
+                return ResourceManager.GetString("NO_SHORTENED_URL_IN_XML_RESPONSE", resourceCulture);
             }
         }
 
@@ -353,7 +353,7 @@ namespace Presentweets.Properties
         {
             get
             {
-                return Presentweets.Properties.Resources.ResourceManager.GetString("NO_TWITTER_USER_AUTHENTICATED", Presentweets.Properties.Resources.resourceCulture);
+                return ResourceManager.GetString("NO_TWITTER_USER_AUTHENTICATED", resourceCulture);
             }
         }
 
@@ -364,7 +364,7 @@ namespace Presentweets.Properties
         {
             get
             {
-                return Presentweets.Properties.Resources.ResourceManager.GetString("NON_EMPTY_PIN", Presentweets.Properties.Resources.resourceCulture);
+                return ResourceManager.GetString("NON_EMPTY_PIN", resourceCulture);
             }
         }
 
@@ -375,7 +375,7 @@ namespace Presentweets.Properties
         {
             get
             {
-                return Presentweets.Properties.Resources.ResourceManager.GetString("PRESENTATION_BEING_TWEETED_BY", Presentweets.Properties.Resources.resourceCulture);
+                return ResourceManager.GetString("PRESENTATION_BEING_TWEETED_BY", resourceCulture);
             }
         }
 
@@ -386,7 +386,7 @@ namespace Presentweets.Properties
         {
             get
             {
-                return Presentweets.Properties.Resources.ResourceManager.GetString("RESPONSE", Presentweets.Properties.Resources.resourceCulture);
+                return ResourceManager.GetString("RESPONSE", resourceCulture);
             }
         }
 
@@ -397,7 +397,7 @@ namespace Presentweets.Properties
         {
             get
             {
-                return Presentweets.Properties.Resources.ResourceManager.GetString("SPANISH", Presentweets.Properties.Resources.resourceCulture);
+                return ResourceManager.GetString("SPANISH", resourceCulture);
             }
         }
 
@@ -408,7 +408,7 @@ namespace Presentweets.Properties
         {
             get
             {
-                return Presentweets.Properties.Resources.ResourceManager.GetString("STATUS_SUCCESSFULLY_UPDATED", Presentweets.Properties.Resources.resourceCulture);
+                return ResourceManager.GetString("STATUS_SUCCESSFULLY_UPDATED", resourceCulture);
             }
         }
 
@@ -419,7 +419,7 @@ namespace Presentweets.Properties
         {
             get
             {
-                return Presentweets.Properties.Resources.ResourceManager.GetString("TOKEN", Presentweets.Properties.Resources.resourceCulture);
+                return ResourceManager.GetString("TOKEN", resourceCulture);
             }
         }
 
@@ -430,7 +430,7 @@ namespace Presentweets.Properties
         {
             get
             {
-                return Presentweets.Properties.Resources.ResourceManager.GetString("TOKEN_SECRET", Presentweets.Properties.Resources.resourceCulture);
+                return ResourceManager.GetString("TOKEN_SECRET", resourceCulture);
             }
         }
 
@@ -441,7 +441,7 @@ namespace Presentweets.Properties
         {
             get
             {
-                return Presentweets.Properties.Resources.ResourceManager.GetString("TWEET_TEXT_LONGER_THAN_140", Presentweets.Properties.Resources.resourceCulture);
+                return ResourceManager.GetString("TWEET_TEXT_LONGER_THAN_140", resourceCulture);
             }
         }
 
@@ -452,7 +452,7 @@ namespace Presentweets.Properties
         {
             get
             {
-                return Presentweets.Properties.Resources.ResourceManager.GetString("TWITTER_FORBIDDEN", Presentweets.Properties.Resources.resourceCulture);
+                return ResourceManager.GetString("TWITTER_FORBIDDEN", resourceCulture);
             }
         }
 
@@ -463,7 +463,7 @@ namespace Presentweets.Properties
         {
             get
             {
-                return Presentweets.Properties.Resources.ResourceManager.GetString("TWITTER_INVALID_AUTHENTICATION_CREDENTIALS", Presentweets.Properties.Resources.resourceCulture);
+                return ResourceManager.GetString("TWITTER_INVALID_AUTHENTICATION_CREDENTIALS", resourceCulture);
             }
         }
 
@@ -474,7 +474,7 @@ namespace Presentweets.Properties
         {
             get
             {
-                return Presentweets.Properties.Resources.ResourceManager.GetString("USERNAME", Presentweets.Properties.Resources.resourceCulture);
+                return ResourceManager.GetString("USERNAME", resourceCulture);
             }
         }
     }
