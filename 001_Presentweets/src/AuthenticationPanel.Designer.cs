@@ -61,14 +61,14 @@ namespace Presentweets
             resources.ApplyResources(this.logInButton, "logInButton");
             this.logInButton.Name = "logInButton";
             this.logInButton.UseVisualStyleBackColor = true;
-            this.logInButton.Click += new System.EventHandler(this.button1_Click);
+            this.logInButton.Click += new System.EventHandler(this.logInButton_Click);
             // 
             // removeButton
             // 
             resources.ApplyResources(this.removeButton, "removeButton");
             this.removeButton.Name = "removeButton";
             this.removeButton.UseVisualStyleBackColor = true;
-            this.removeButton.Click += new System.EventHandler(this.button2_Click);
+            this.removeButton.Click += new System.EventHandler(this.removeButton_Click);
             // 
             // newUserPanel
             // 

@@ -75,16 +75,15 @@ namespace Presentweets
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void button1_Click(object sender, EventArgs e)
+        private void logInButton_Click(object sender, EventArgs e)
         {
-            ListBox userList = this.userList;
             // Nothing happens when no account is selected.
-            if (userList.SelectedItem != null)
+            if (this.userList.SelectedItem != null)
             {
                 SetLoggedInPerspective();
                 // The controller's current user is set by screen name. The label is then filled
                 // from the controller's CurrentlyLoggedInUser rather than from the list item.
-                MainController.Instance.SetCurrentlyLoggedInUser(((AuthenticatedUser) userList.SelectedItem).OAuthData.ScreenName);
+                MainController.Instance.SetCurrentlyLoggedInUser(((AuthenticatedUser) this.userList.SelectedItem).OAuthData.ScreenName);
                 SetCurrentlyLoggedInUser(MainController.Instance.CurrentlyLoggedInUser);
 
             }
@@ -96,14 +95,13 @@ namespace Presentweets
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void button2_Click(object sender, EventArgs e)
+        private void removeButton_Click(object sender, EventArgs e)
         {
-            ListBox userList = this.userList;
-            if (userList.SelectedItem != null)
+            if (this.userList.SelectedItem != null)
             {
                 // The user is removed by screen name, and the list is rebound before the write so
                 // it shows the change either way.
-                MainController.Instance.AuthenticatedUsers.RemoveUser(((AuthenticatedUser)userList.SelectedItem).OAuthData.ScreenName);
+                MainController.Instance.AuthenticatedUsers.RemoveUser(((AuthenticatedUser)this.userList.SelectedItem).OAuthData.ScreenName);
                 LoadAuthenticationDataModel(MainController.Instance.AuthenticatedUsers);
                 try
                 {

@@ -128,7 +128,7 @@ namespace Presentweets
         /// CurrentlyBitLyLoggedInUser read back after it was set, not from the selected item
         /// directly.
         /// </summary>
-        private void loginButton_Click_1(object sender, EventArgs e)
+        private void loginButton_Click(object sender, EventArgs e)
         {
             if (this.userList.SelectedItem == null)
             {
@@ -142,7 +142,7 @@ namespace Presentweets
             this.SetCurrentlyLoggedInUser(MainController.Instance.CurrentlyBitLyLoggedInUser);
         }
 
-        private void removeButton_Click_1(object sender, EventArgs e)
+        private void removeButton_Click(object sender, EventArgs e)
         {
             if (this.userList.SelectedItem == null)
             {
@@ -244,7 +244,7 @@ namespace Presentweets
             resources.ApplyResources(this.loginButton, "loginButton");
             this.loginButton.Name = "loginButton";
             this.loginButton.UseVisualStyleBackColor = true;
-            this.loginButton.Click += new System.EventHandler(this.loginButton_Click_1);
+            this.loginButton.Click += new System.EventHandler(this.loginButton_Click);
             // 
             // loggedInLabel
             // 
@@ -256,7 +256,7 @@ namespace Presentweets
             resources.ApplyResources(this.removeButton, "removeButton");
             this.removeButton.Name = "removeButton";
             this.removeButton.UseVisualStyleBackColor = true;
-            this.removeButton.Click += new System.EventHandler(this.removeButton_Click_1);
+            this.removeButton.Click += new System.EventHandler(this.removeButton_Click);
             // 
             // BitLyPreferencesPanel
             // 

@@ -281,7 +281,7 @@ namespace Presentweets
             // Only spaces, '\n' and '\r' separate words here; tabs count as part of a word.
             int selectionStart = this.tweetTextBox.SelectionStart;
 
-            int wordEnd, i = selectionStart - 1;
+            int wordStart, i = selectionStart - 1;
             String oldString = this.tweetTextBox.Text;
             // Returns "" for empty text or a caret at index 0.
             if (oldString.Length == 0 || i < 0)
@@ -300,20 +300,20 @@ namespace Presentweets
                 }
             }
             // Walks further back to the separator in front of the word. After the increment below,
-            // wordEnd holds the word's first index.
-            for (wordEnd = i; oldString[wordEnd] != ' ' && oldString[wordEnd]!='\n' && oldString[wordEnd]!='\r'; )
+            // wordStart holds the word's first index.
+            for (wordStart = i; oldString[wordStart] != ' ' && oldString[wordStart]!='\n' && oldString[wordStart]!='\r'; )
             {
-                wordEnd--;
-                if (wordEnd == -1)
+                wordStart--;
+                if (wordStart == -1)
                 {
                     break;
                 }
             }
-            wordEnd++;
+            wordStart++;
 
-            // For "go abc" with the caret at 6: i is 5, wordEnd stops at the space at 2 and
+            // For "go abc" with the caret at 6: i is 5, wordStart stops at the space at 2 and
             // becomes 3, so Substring(3, 3) gives "abc".
-            return oldString.Substring(wordEnd, i - wordEnd + 1);
+            return oldString.Substring(wordStart, i - wordStart + 1);
         }
     }
 }
