@@ -866,16 +866,16 @@ namespace Presentweets
 				// The copy runs on a background thread, so PowerPoint stays responsive.
 				try
 				{
-					string tempDirPath = ApplicationDataDirectory + Path.DirectorySeparatorChar + "help.chm";
+					string helpFilePath = ApplicationDataDirectory + Path.DirectorySeparatorChar + "help.chm";
 					lock (copyHelpLock)
 					{
 						// The embedded help is copied into the application data folder each time,
 						// so the help viewer can open it from disk.
 						using (System.IO.Stream stream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Presentweets.Help.es.help.chm"))
-						using (System.IO.Stream output = File.Open(tempDirPath, FileMode.OpenOrCreate, FileAccess.Write))
+						using (System.IO.Stream output = File.Open(helpFilePath, FileMode.OpenOrCreate, FileAccess.Write))
 							stream.CopyTo(output);
 					}
-					Help.ShowHelp(null, tempDirPath);
+					Help.ShowHelp(null, helpFilePath);
 				}
 				catch { MessageBox.Show(Properties.Resources.COULD_NOT_LOAD_HELP); }
 			}).Start();

@@ -38,10 +38,10 @@ namespace CommonUtilities
         {
             // Unprotect throws CryptographicException for altered data or data protected under
             // another user.
-            byte[] cypherTextBuffer = StringToByteArray(stringToDecrypt); ;
+            byte[] cypherTextBuffer = StringToByteArray(stringToDecrypt);
             // Decrypt the data and store the result in a new byte array.
-            byte[] cypherText = ProtectedData.Unprotect(cypherTextBuffer, null, DataProtectionScope.CurrentUser);
-            string plainText = new UTF8Encoding().GetString(cypherText);
+            byte[] plainTextBuffer = ProtectedData.Unprotect(cypherTextBuffer, null, DataProtectionScope.CurrentUser);
+            string plainText = new UTF8Encoding().GetString(plainTextBuffer);
             return plainText;
         }
 
